@@ -119,7 +119,7 @@ namespace VeryBalancedRoundsMod
             CustomCard.BuildCard<Cards.ClaudesChoiceCard>();
             CustomCard.BuildCard<Cards.UpCard>();
             CustomCard.BuildCard<Cards.DownCard>();
-            CustomCard.BuildCard<Cards.ConnerHackSpecialCard>();
+            CustomCard.BuildCard<Cards.MelsaliaHackSpecialCard>();
             CustomCard.BuildCard<Cards.OncelerCard>();
             CustomCard.BuildCard<Cards.BananaCard>();
             CustomCard.BuildCard<Cards.XanesWireManagementCard>();

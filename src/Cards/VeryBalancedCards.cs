@@ -293,7 +293,7 @@ namespace VeryBalancedRoundsMod.Cards {
         }
 
         protected override string GetTitle() => "Go Blue";
-        protected override string GetDescription() => "When you die, you count as alive for 1 more second. If every other player dies in that time, you win the point.";
+        protected override string GetDescription() => "When you die, you count as alive for 2.5 more seconds. If every other player dies in that time, you win the point.";
         protected override CardInfo.Rarity GetRarity() => CardInfo.Rarity.Uncommon;
         protected override CardThemeColor.CardThemeColorType GetTheme() => CardThemeColor.CardThemeColorType.ColdBlue;
         protected override CardInfoStat[] GetStats() => NoStats;

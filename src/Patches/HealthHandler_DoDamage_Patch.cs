@@ -26,6 +26,8 @@ namespace VeryBalancedRoundsMod.Patches {
             if (CardTools.HasCard(player, "Rare Artifact")) damage = damage * 0.8f;
             // The two stack: holding both leaves 0.8 × 0.6 = 0.48 of the damage.
             if (CardTools.HasCard(player, "Legendary Artifact")) damage = damage * 0.6f;
+            // Quarovan's Wire Management: once per point, a killing hit leaves the holder at 1 health.
+            XanesWireManagementCard.Guard(player, ref damage);
 
             // Everything below applies only to hostile damage.
             if (!CardTools.IsHostile(damagingPlayer, player)) return true;
