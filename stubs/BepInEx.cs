@@ -23,14 +23,10 @@ namespace BepInEx
     {
         public BepInPlugin(string GUID, string Name, string Version)
         {
-            this.GUID = GUID;
             this.Name = Name;
-            this.Version = Version;
         }
 
-        public string GUID { get; }
         public string Name { get; }
-        public string Version { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -38,17 +34,12 @@ namespace BepInEx
     {
         public enum DependencyFlags
         {
-            HardDependency = 1, SoftDependency = 2,
+            HardDependency = 1,
         }
 
         public BepInDependency(string DependencyGUID, DependencyFlags Flags = DependencyFlags.HardDependency)
         {
-            this.DependencyGUID = DependencyGUID;
-            this.Flags = Flags;
         }
-
-        public string DependencyGUID { get; }
-        public DependencyFlags Flags { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -56,10 +47,7 @@ namespace BepInEx
     {
         public BepInProcess(string ProcessName)
         {
-            this.ProcessName = ProcessName;
         }
-
-        public string ProcessName { get; }
     }
 }
 
@@ -76,7 +64,6 @@ namespace BepInEx.Logging
         public string SourceName { get; }
 
         public void LogInfo(object data) => Write("Info", data);
-        public void LogWarning(object data) => Write("Warning", data);
         public void LogError(object data) => Write("Error", data);
 
         private void Write(string level, object data) => Console.WriteLine($"[{level,-7}:{SourceName}] {data}");

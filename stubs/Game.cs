@@ -384,6 +384,13 @@ public class HealthHandler : MonoBehaviour
 
     private void Awake() => data = GetComponent<CharacterData>();
 
+    // Regeneration while playing.
+    private void Update()
+    {
+        if (data.isPlaying && !data.dead && data.stats.regen > 0f)
+            Heal(data.stats.regen * TimeHandler.deltaTime);
+    }
+
     public void Heal(float healAmount)
     {
         if (healAmount > 0f && data.health < data.maxHealth)
@@ -490,10 +497,10 @@ public class Block : MonoBehaviour
 }
 
 // On a card these are the values the card applies; on a player, movementSpeed, jump, sizeMultiplier and the
-// rest are the player's own (regen and lifeSteal are carried, not acted on).
+// rest are the player's own.
 public class CharacterStatModifiers : MonoBehaviour
 {
-    public float health = 1f, movementSpeed = 1f, jump = 1f, sizeMultiplier = 1f, gravity = 1f, regen, lifeSteal;
+    public float health = 1f, movementSpeed = 1f, jump = 1f, sizeMultiplier = 1f, gravity = 1f, regen;
     public int numberOfJumps, respawns, remainingRespawns;
 
     // The player back to base values, with no cards.
@@ -505,7 +512,7 @@ public class CharacterStatModifiers : MonoBehaviour
             return;
         data.maxHealth = data.health = 100f;
         movementSpeed = jump = sizeMultiplier = 1f;
-        regen = lifeSteal = 0f;
+        regen = 0f;
         numberOfJumps = respawns = remainingRespawns = 0;
         GetComponent<Gravity>().gravityForce = 1000f;
         data.mainCol.size = Vector2.one;
@@ -588,7 +595,6 @@ public class ApplyCardStats : MonoBehaviour
             gravity.gravityForce *= mods.gravity;
             stats.numberOfJumps += mods.numberOfJumps;
             stats.regen += mods.regen;
-            stats.lifeSteal += mods.lifeSteal;
             stats.respawns += mods.respawns;
             stats.remainingRespawns += mods.respawns;
             data.mainCol.size = Vector2.one * stats.sizeMultiplier;
@@ -763,8 +769,6 @@ public class PlayerManager : MonoBehaviour
 {
     public static PlayerManager instance;
     public List<Player> players = new List<Player>();
-    /// <summary>Every reported death, in order.</summary>
-    public readonly List<Player> deaths = new List<Player>();
 
     private void Awake() => instance = this;
 
@@ -785,7 +789,6 @@ public class PlayerManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void PlayerDied(Player player)
     {
-        deaths.Add(player);
         Debug.Log("Player " + player.playerID + " died.");
     }
 }
@@ -814,7 +817,7 @@ public class CardInfoStat
 
     public enum SimpleAmount
     {
-        notAssigned, aLittleBitOf, Some, aLotOf, aHugeAmountOf, slightlyLower, lower, aLotLower, slightlySmaller, smaller,
+        notAssigned, Some, aLotOf, aHugeAmountOf, lower, aLotLower, slightlySmaller, smaller,
     }
 }
 

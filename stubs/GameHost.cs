@@ -106,15 +106,6 @@ public static class GameHost
             player.data.isPlaying = false;
     }
 
-    // Plays one point until fewer than two teams are alive; the winning team, or -1.
-    public static int PlayPoint(float maxSeconds)
-    {
-        StartPoint();
-        Frames.RunUntil(() => PlayerManager.instance.TeamsAlive() < 2, maxSeconds);
-        EndPoint();
-        return PlayerManager.instance.GetLastTeamAlive();
-    }
-
     public static void Chat(Player sender, string message)
     {
         DevConsole.instance.RPCA_SendChat(message, sender.data.view.ViewID);
@@ -135,7 +126,6 @@ public static class GameHost
             }
         }
         PlayerManager.instance.players.Clear();
-        PlayerManager.instance.deaths.Clear();
         CardChoice.instance.IsPicking = false;
         Frames.Step();
     }

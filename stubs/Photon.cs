@@ -12,11 +12,9 @@ namespace Photon.Realtime
     {
         public Player(int actorNumber)
         {
-            ActorNumber = actorNumber;
             NickName = "Player " + actorNumber;
         }
 
-        public int ActorNumber { get; }
         public string NickName { get; set; }
     }
 }
@@ -25,12 +23,7 @@ namespace Photon.Pun
 {
     public enum RpcTarget
     {
-        All, Others, MasterClient, AllBuffered,
-    }
-
-    [System.AttributeUsage(System.AttributeTargets.Method)]
-    public class PunRPC : System.Attribute
-    {
+        All, Others,
     }
 
     public class PhotonView : MonoBehaviour

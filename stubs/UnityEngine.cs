@@ -34,7 +34,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !(o is null) && o.Alive;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !Alive;
         public override int GetHashCode() => base.GetHashCode();
 
@@ -183,8 +182,7 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61,
+        HideAndDontSave = 61,
     }
 
     public sealed class GameObject : Object
@@ -193,10 +191,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> all = new List<GameObject>();
         internal readonly List<Component> comps = new List<Component>();
         private bool active = true;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] components)
         {
@@ -574,7 +568,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal List<Transform> kids = new List<Transform>();
@@ -594,17 +588,6 @@ namespace UnityEngine
             get { return parentT is null ? localRotation : parentT.rotation * localRotation; }
             set { localRotation = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
-
-        public Transform parent
-        {
-            get { return parentT; }
-            set { SetParent(value, true); }
-        }
-
-        public int childCount => kids.Count;
-        public Transform GetChild(int index) => kids[index];
-        public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
-        public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -661,17 +644,11 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        private readonly List<Vector3> points = new List<Vector3>();
-
         public float time { get; set; } = 5f;
-        public int positionCount => points.Count;
-        public void AddPosition(Vector3 position) => points.Add(position);
-    }
 
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
+        public void AddPosition(Vector3 position)
+        {
+        }
     }
 
     public class Light : Behaviour
@@ -698,7 +675,7 @@ namespace UnityEngine
 
     public enum TextureWrapMode
     {
-        Repeat, Clamp,
+        Clamp = 1,
     }
 
     public class Texture2D : Object
@@ -744,10 +721,8 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 
     public static class Debug

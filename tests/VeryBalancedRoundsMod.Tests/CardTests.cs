@@ -40,6 +40,12 @@ namespace VeryBalancedRoundsMod.Tests
             Assert.Equal(5, plain.data.weaponHandler.gun.numberOfProjectiles);
             Assert.Equal(2000f, plain.GetComponent<Gravity>().gravityForce);
             Assert.Equal(1, plain.data.stats.remainingRespawns);
+
+            Player island = NewPlayer(12f, 1, "The Island");
+            GameHost.StartPoint();
+            island.data.health = 50f;
+            Frames.Run(1f);
+            Assert.Equal(55f, island.data.health, 1);
         }
 
         private static float RareShare(Player picker, int draws)
@@ -74,6 +80,20 @@ namespace VeryBalancedRoundsMod.Tests
                 Assert.Equal(left, picks.PicksRemaining);
             }
             Assert.Contains(GameHost.Pick(picker, 20), o => o.GetComponent<CardInfo>().rarity == CardInfo.Rarity.Common);
+        }
+
+        [Fact]
+        public void ReassignmentGrantsNothingAgain()
+        {
+            Player player = NewPlayer(0f, 0, "Touch the Wall", "Drone Strike");
+            GameHost.Pick(player, 1);
+            CardInfo[] held = player.data.currentCards.ToArray();
+            player.data.stats.ResetStats();
+            ModdingUtils.Utils.Cards.instance.AddCardsToPlayer(player, held, true,
+                held.Select(c => "").ToArray(), new float[held.Length], new float[held.Length], true);
+            Frames.Run(0.1f);
+            Assert.Equal(2, player.GetComponent<HighRarityPicks>().PicksRemaining);
+            Assert.Equal(1, CardTools.CountCards(player, "Homing"));
         }
 
         [Fact]

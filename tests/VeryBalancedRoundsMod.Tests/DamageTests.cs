@@ -99,6 +99,8 @@ namespace VeryBalancedRoundsMod.Tests
             Frames.Run(0.5f);
             Assert.Equal((100f - plain.data.health) * 0.2f, 100f - hopper.data.health, 2);
             Assert.True(plain.data.health < 100f);
+            // A hit from a player is not border damage.
+            Assert.Equal(Base, Dealt(new string[0], victimCards: new[] { "Border Hop" }), 2);
         }
 
         [Fact]

@@ -60,6 +60,12 @@ namespace VeryBalancedRoundsMod.Tests
             GameHost.StartPoint();
             Frames.Run(1f);
             Assert.Equal(100f - 27.5f, touched.data.health, 3);
+            // Leaving and touching again is a new contact.
+            touched.data.playerVel.position = new Vector2(3f, 0f);
+            Frames.Step();
+            touched.data.playerVel.position = new Vector2(0.5f, 0f);
+            Frames.Run(0.5f);
+            Assert.Equal(100f - 55f, touched.data.health, 3);
 
             Player dozer = NewPlayer(20f, 0, "Killdozer");
             Player rammed = NewPlayer(24f, 1);
