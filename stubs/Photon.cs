@@ -23,7 +23,7 @@ namespace Photon.Pun
 {
     public enum RpcTarget
     {
-        All, Others,
+        All,
     }
 
     public class PhotonView : MonoBehaviour
@@ -48,14 +48,10 @@ namespace Photon.Pun
 
         /// <summary>
         /// Calls the method of that name and argument count, of any access level, on every component of this
-        /// object that has one. Others reaches no one: there are no other clients.
+        /// object that has one.
         /// </summary>
         public void RPC(string methodName, RpcTarget target, params object[] parameters)
         {
-            if (target == RpcTarget.Others)
-            {
-                return;
-            }
             object[] args = parameters ?? new object[0];
             foreach (Component c in GetComponents<Component>())
             {

@@ -1,7 +1,4 @@
-using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
-using ModdingUtils.Utils;
 using UnityEngine;
 
 namespace VeryBalancedRoundsMod.Cards {
