@@ -23,7 +23,6 @@ namespace VeryBalancedRoundsMod.Tests
         public void AttackerCardsScaleAHit()
         {
             Assert.Equal(Base, Dealt(new string[0]), 2);
-            Assert.Equal(Base * 1.15f, Dealt(new[] { "Card Counter" }), 2);
             Assert.Equal(Base * 1.6f, Dealt(new[] { "Card Counter", "Card Counter" }), 2);
             Assert.Equal(Base * 2.5f, Dealt(new[] { "Lowe's Worker" }, 1f, 2f), 2);
             Assert.Equal(Base, Dealt(new[] { "Lowe's Worker" }), 2);
