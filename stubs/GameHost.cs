@@ -9,8 +9,6 @@ using UnityEngine;
 
 public static class GameHost
 {
-    private static bool raritiesRegistered;
-
     // The world's managers, the round prefab and the vanilla cards the mod asks for; once.
     public static void Setup(bool registerRarities = true)
     {
@@ -38,9 +36,6 @@ public static class GameHost
 
     public static void RegisterRarities()
     {
-        if (raritiesRegistered)
-            return;
-        raritiesRegistered = true;
         RarityUtils.AddRarity("Common", 1f);
         RarityUtils.AddRarity("Uncommon", 0.4f);
         RarityUtils.AddRarity("Rare", 0.1f);
