@@ -846,9 +846,14 @@ public class CardChoice : MonoBehaviour
     private void Awake() => instance = this;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public GameObject GetRanomCard() => ModdingUtils.Patches.CardChoicePatchGetRanomCard.OrignialGetRanomCard(cards);
+    public GameObject GetRanomCard() =>
+        ModdingUtils.Patches.CardChoicePatchGetRanomCard.OrignialGetRanomCard(cards.Where(c => Allowed(c.gameObject)).ToArray());
 
-    // Opens a pick for the picker and draws the offers, each one joining spawnedCards as it is drawn.
+    private bool Allowed(GameObject card) => ModdingUtils.Utils.Cards.instance.PlayerIsAllowedCard(
+        PlayerManager.instance.players.FirstOrDefault(p => p.playerID == pickrID), card.GetComponent<CardInfo>());
+
+    // Opens a pick for the picker and draws the offers, each one joining spawnedCards as it is drawn. An offer
+    // the picker may not take, or one already shown in this pick, is drawn again, at most 100 times.
     internal List<GameObject> Offer(int picker, PickerType type, int offers)
     {
         IsPicking = true;
@@ -857,9 +862,15 @@ public class CardChoice : MonoBehaviour
         spawnedCards.Clear();
         for (int i = 0; i < offers; i++)
         {
-            GameObject card = GetRanomCard();
-            if (card != null)
-                spawnedCards.Add(card);
+            for (int tries = 0; tries < 100; tries++)
+            {
+                GameObject card = GetRanomCard();
+                if (card != null && Allowed(card) && !spawnedCards.Contains(card))
+                {
+                    spawnedCards.Add(card);
+                    break;
+                }
+            }
         }
         return new List<GameObject>(spawnedCards);
     }

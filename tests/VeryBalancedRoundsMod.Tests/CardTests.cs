@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using HarmonyLib;
 using RarityLib.Utils;
 using UnityEngine;
 using Xunit;
@@ -50,7 +51,13 @@ namespace VeryBalancedRoundsMod.Tests
 
         private static float RareShare(Player picker, int draws)
         {
-            List<GameObject> offers = GameHost.Pick(picker, draws);
+            // One pick shows a card once, so the draws are made one by one while the picker picks.
+            CardChoice choice = CardChoice.instance;
+            choice.IsPicking = true;
+            choice.pickrID = picker.playerID;
+            AccessTools.Field(typeof(CardChoice), "pickerType").SetValue(choice, PickerType.Player);
+            List<GameObject> offers = Enumerable.Range(0, draws).Select(_ => choice.GetRanomCard()).ToList();
+            choice.IsPicking = false;
             return offers.Count(o => RarityUtils.GetRarityData(o.GetComponent<CardInfo>().rarity).relativeRarity <= 0.1f)
                 / (float)offers.Count;
         }
