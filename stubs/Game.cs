@@ -410,7 +410,7 @@ public class HealthHandler : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void RPCA_SendTakeDamage(Vector2 damage, Vector2 position, bool lethal = true, int playerID = -1)
     {
-        Player attacker = PlayerManager.instance.players.FirstOrDefault(p => p != null && p.playerID == playerID);
+        Player attacker = PlayerManager.instance.PlayerWithID(playerID);
         TakeDamage(damage, position, Color.white, null, attacker, lethal, true);
     }
 
@@ -786,6 +786,8 @@ public class PlayerManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public Player GetLastPlayerAlive() => players.FirstOrDefault(p => p != null && !p.data.dead);
 
+    internal Player PlayerWithID(int playerID) => players.FirstOrDefault(p => p != null && p.playerID == playerID);
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void PlayerDied(Player player)
     {
@@ -846,11 +848,12 @@ public class CardChoice : MonoBehaviour
     private void Awake() => instance = this;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public GameObject GetRanomCard() =>
-        ModdingUtils.Patches.CardChoicePatchGetRanomCard.OrignialGetRanomCard(cards.Where(c => Allowed(c.gameObject)).ToArray());
-
-    private bool Allowed(GameObject card) => ModdingUtils.Utils.Cards.instance.PlayerIsAllowedCard(
-        PlayerManager.instance.players.FirstOrDefault(p => p.playerID == pickrID), card.GetComponent<CardInfo>());
+    public GameObject GetRanomCard()
+    {
+        Player picker = PlayerManager.instance.PlayerWithID(pickrID);
+        return ModdingUtils.Patches.CardChoicePatchGetRanomCard.OrignialGetRanomCard(
+            cards.Where(c => ModdingUtils.Utils.Cards.instance.PlayerIsAllowedCard(picker, c)).ToArray());
+    }
 
     // Opens a pick for the picker and draws the offers, each one joining spawnedCards as it is drawn. An offer
     // the picker may not take, or one already shown in this pick, is drawn again, at most 100 times.
@@ -860,12 +863,14 @@ public class CardChoice : MonoBehaviour
         pickrID = picker;
         pickerType = type;
         spawnedCards.Clear();
+        Player player = PlayerManager.instance.PlayerWithID(picker);
         for (int i = 0; i < offers; i++)
         {
             for (int tries = 0; tries < 100; tries++)
             {
                 GameObject card = GetRanomCard();
-                if (card != null && Allowed(card) && !spawnedCards.Contains(card))
+                if (card != null && !spawnedCards.Contains(card)
+                    && ModdingUtils.Utils.Cards.instance.PlayerIsAllowedCard(player, card.GetComponent<CardInfo>()))
                 {
                     spawnedCards.Add(card);
                     break;
