@@ -14,9 +14,9 @@ namespace VeryBalancedRoundsMod
     /// Hard dependencies make BepInEx load these plugins before this one and skip this one if any
     /// is missing.
     /// </summary>
-    [BepInDependency("com.willis.rounds.unbound", BepInDependency.DependencyFlags.HardDependency)]
-    [BepInDependency("pykess.rounds.plugins.moddingutils", BepInDependency.DependencyFlags.HardDependency)]
-    [BepInDependency("root.rarity.lib", BepInDependency.DependencyFlags.HardDependency)]
+    [BepInDependency(UnboundGuid, BepInDependency.DependencyFlags.HardDependency)]
+    [BepInDependency(ModdingUtilsGuid, BepInDependency.DependencyFlags.HardDependency)]
+    [BepInDependency(RarityLibGuid, BepInDependency.DependencyFlags.HardDependency)]
     [BepInPlugin(ModId, ModName, Version)]
     [BepInProcess("Rounds.exe")]
     public class VeryBalancedPlugin : BaseUnityPlugin
