@@ -26,7 +26,7 @@ namespace VeryBalancedRoundsMod
             {
                 var pt = attacker.GetComponent<PointTimer>();
                 if (pt != null)
-                    mult *= Mathf.Min(RampCap, Mathf.Pow(1.05f, pt.Elapsed * inevitable));
+                    mult *= Mathf.Min(RampCap, Mathf.Pow(1f + Cards.InevitableCard.GrowthPerSecond, pt.Elapsed * inevitable));
             }
 
             if (CardTools.HasCard(attacker, "Icon of Sin"))
@@ -63,7 +63,7 @@ namespace VeryBalancedRoundsMod
             }
 
             if (LastBreath.IsActiveOn(attacker))
-                mult *= 2f;
+                mult *= LastBreath.BuffMultiplier;
 
             if (float.IsNaN(mult) || float.IsInfinity(mult))
                 mult = RampCap;

@@ -30,7 +30,7 @@ namespace VeryBalancedRoundsMod
                 if (!Fighting || !CardTools.HasCard(Owner, "Icon of Sin")) { return 1f; }
                 // For example, 1.05^10 ≈ 1.63 after ten seconds; the thousandfold cap is reached
                 // after about 141.6 seconds.
-                return Mathf.Min(SizeCeiling, Mathf.Pow(1.05f, Elapsed));
+                return Mathf.Min(SizeCeiling, Mathf.Pow(1f + GrowthPerSecond, Elapsed));
             }
         }
 
@@ -42,7 +42,7 @@ namespace VeryBalancedRoundsMod
             {
                 if (!Fighting || !CardTools.HasCard(Owner, "Icon of Sin")) { return 1f; }
                 // 0.95^10 ≈ 0.60; the 0.001 floor is reached after about 134.7 seconds.
-                return Mathf.Max(MinScale, Mathf.Pow(0.95f, Elapsed));
+                return Mathf.Max(MinScale, Mathf.Pow(1f - GrowthPerSecond, Elapsed));
             }
         }
 

@@ -50,7 +50,7 @@ namespace VeryBalancedRoundsMod
                 // For example, 50 bullet damage at speed 9 with one stack gives 50 × 0.5 × (100 /
                 // 55) ≈ 45.5.
                 float amount = CardTools.BulletDamage(Owner)
-                    * (speed / ReferenceSpeed) * (BaseHealth / 55f)
+                    * (speed / ReferenceSpeed) * (BaseHealth / CardTools.BaseBulletDamage)
                     * stacks;
                 // A holder at a dead stop is skipped here, but the contact stays recorded, so
                 // speeding up while still touching deals no hit.

@@ -19,7 +19,7 @@ namespace VeryBalancedRoundsMod
         {
             if (stacks <= 0 || hitsTaken <= 0) { return 1f; }
             // For example, three hits at two levels give 0.9^6 ≈ 0.53.
-            return Mathf.Pow(0.9f, hitsTaken * stacks);
+            return Mathf.Pow(1f - ReductionPerHit, hitsTaken * stacks);
         }
 
         internal void RegisterHit()

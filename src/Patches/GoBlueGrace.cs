@@ -36,7 +36,7 @@ namespace VeryBalancedRoundsMod.Patches {
         }
 
         static IEnumerator Expire(Player player, int playerID, int generation) {
-            yield return new WaitForSeconds(2.5f);
+            yield return new WaitForSeconds(Cards.GoBlueCard.GraceSeconds);
             // A newer grace owns this player now.
             if (!activeGeneration.TryGetValue(playerID, out int current) || current != generation) yield break;
             // Removed before the alive check and PlayerDied below, so both see the player as dead.

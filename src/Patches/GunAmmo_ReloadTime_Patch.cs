@@ -21,7 +21,7 @@ namespace VeryBalancedRoundsMod.Patches {
             }
 
             // Last Breath reloads twice as fast.
-            if (LastBreath.IsActiveOn(player)) __result = __result / 2f;
+            if (LastBreath.IsActiveOn(player)) __result = __result / LastBreath.BuffMultiplier;
         }
     }
 }

@@ -40,7 +40,7 @@ namespace VeryBalancedRoundsMod.Patches
 
             // Last Breath doubles the firing rate.
             if (LastBreath.IsActiveOn(ownPlayer))
-                __result = __result / 2f;
+                __result = __result / LastBreath.BuffMultiplier;
 
             // C-Ram squares the cooldown (over 0.3) once per stack, except while
             // projectile stats are being applied, and never goes below a floor.

@@ -28,7 +28,7 @@ namespace VeryBalancedRoundsMod.Patches {
             // Hop cards leave about 0.04 of it (0.2 × 0.2).
             if (damagingPlayer == null && OutOfBoundsHandler_LateUpdate_Patch.Running) {
                 int crowns = CardTools.CountCards(player, "Border Hop");
-                if (crowns > 0) fallMagnitude *= Mathf.Pow(0.19999999f, crowns);
+                if (crowns > 0) fallMagnitude *= Mathf.Pow(1f - 0.8f, crowns);
             }
 
             // A claimed bullet hit uses the bullet damage rules; any other hostile damage gets the attacker's multiplier.
@@ -37,7 +37,7 @@ namespace VeryBalancedRoundsMod.Patches {
                 // A forced crit replaces the damage with the 1000000 sentinel.
                 if (BulletHit.TryClaim(damagingPlayer, player, out float gunDamage, out bool forcedCrit)) {
                     reachedByBullet = true;
-                    fallMagnitude = forcedCrit ? 1000000f : DamageMath.BulletDamage(damagingPlayer, player, fallMagnitude, gunDamage);
+                    fallMagnitude = forcedCrit ? CardTools.LethalDamage : DamageMath.BulletDamage(damagingPlayer, player, fallMagnitude, gunDamage);
                 } else {
                     fallMagnitude *= DamageMath.AttackerMultiplier(damagingPlayer, player);
                 }
@@ -50,7 +50,7 @@ namespace VeryBalancedRoundsMod.Patches {
 
             // NaN leaves the damage as it came in; infinity becomes the sentinel.
             if (float.IsNaN(fallMagnitude)) return;
-            if (float.IsInfinity(fallMagnitude)) fallMagnitude = 1000000f;
+            if (float.IsInfinity(fallMagnitude)) fallMagnitude = CardTools.LethalDamage;
 
             // 500 Cigarettes: inside a toxic cloud, an unblocked hit heals instead.
             if (Explosion_DoExplosionEffects_Patch.ToxicCloud && CardTools.HasCard(player, "500 Cigarettes")

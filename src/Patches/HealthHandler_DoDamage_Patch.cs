@@ -36,7 +36,7 @@ namespace VeryBalancedRoundsMod.Patches {
             if (CardTools.HasCard(damagingPlayer, "Onceler") && CardTools.HasCard(player, "Tree") && !CardTools.HasCard(player, "The Lorax")) {
                 // Direction keeps the hit's heading and falls back to up for zero damage, so the
                 // fatal value always points somewhere.
-                damage = Direction(damage) * 1000000f;
+                damage = Direction(damage) * CardTools.LethalDamage;
             }
 
             // Bird Killer: the hit player has no respawns while the damage is dealt.

@@ -92,7 +92,7 @@ namespace VeryBalancedRoundsMod.Patches {
                 float distance = toHolder.magnitude;
                 // A round sitting on the holder has no away direction. At 2.75 units, factor is
                 // 0.5: 450 degrees per second, 7.5 degrees in a 1/60 s frame.
-                if (distance >= 5.5f || distance < 0.001f) continue;
+                if (distance >= FlavorfulGarlicCard.Radius || distance < 0.001f) continue;
 
                 Vector2 forward = (Vector2)velocity / magnitude;
                 // Already moving away from the holder - nothing to bend.
@@ -103,8 +103,8 @@ namespace VeryBalancedRoundsMod.Patches {
                 if (towards.sqrMagnitude < 0.000001f) towards = new Vector2(-forward.y, forward.x);
                 // Sign of the 2D cross product: which side of the path the holder offset lies on.
                 float side = forward.x * towards.y - forward.y * towards.x >= 0f ? 1f : -1f;
-                float factor = 1f - distance / 5.5f;
-                float bend = side * 900f * factor * dt;
+                float factor = 1f - distance / FlavorfulGarlicCard.Radius;
+                float bend = side * FlavorfulGarlicCard.MaxTurnRate * factor * dt;
                 // Rotating about the z axis keeps the speed. Each holder in range bends the
                 // already-bent velocity in turn.
                 velocity = Quaternion.AngleAxis(bend, Vector3.forward) * velocity;

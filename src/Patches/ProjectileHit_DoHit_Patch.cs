@@ -46,8 +46,8 @@ namespace VeryBalancedRoundsMod.Patches {
             // The Kirk Special: the hit player explodes a second later.
             if (CardTools.HasCard(attacker, "The Kirk Special") && VeryBalancedPlugin.Instance != null) {
                 // A 40 damage bullet gives a 100 damage explosion, 1 s after the hit.
-                float explosionDamage = CardTools.BulletDamage(attacker) * 2.5f;
-                VeryBalancedPlugin.Instance.StartCoroutine(Explosions.DetonateAfter(attacker, victim, 1f, explosionDamage, 4f));
+                float explosionDamage = CardTools.BulletDamage(attacker) * KirkSpecialCard.DamageMultiplier;
+                VeryBalancedPlugin.Instance.StartCoroutine(Explosions.DetonateAfter(attacker, victim, KirkSpecialCard.Delay, explosionDamage, KirkSpecialCard.Range));
             }
 
             // Shulker: the hit player is launched upward by its owning client.
