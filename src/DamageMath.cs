@@ -24,9 +24,9 @@ namespace VeryBalancedRoundsMod
             int inevitable = CardTools.CountCards(attacker, "Inevitable");
             if (inevitable > 0)
             {
-                var pt = attacker.GetComponent<PointTimer>();
-                if (pt != null)
-                    mult *= Mathf.Min(RampCap, Mathf.Pow(1f + Cards.InevitableCard.GrowthPerSecond, pt.Elapsed * inevitable));
+                var timer = attacker.GetComponent<PointTimer>();
+                if (timer != null)
+                    mult *= Mathf.Min(RampCap, Mathf.Pow(1f + Cards.InevitableCard.GrowthPerSecond, timer.Elapsed * inevitable));
             }
 
             if (CardTools.HasCard(attacker, "Icon of Sin"))
@@ -40,10 +40,10 @@ namespace VeryBalancedRoundsMod
             if (counter > 0)
             {
                 var held = attacker.data.currentCards;
-                int distinct = held == null ? 0 : held.Count;
+                int heldCount = held == null ? 0 : held.Count;
                 // Counts every held card, duplicates included. For example, 4 cards and one copy
                 // give ×1.6.
-                mult *= 1f + 0.15f * distinct * counter;
+                mult *= 1f + 0.15f * heldCount * counter;
             }
 
             if (victim != null)

@@ -95,14 +95,14 @@ namespace VeryBalancedRoundsMod
         /// </summary>
         internal static void Detonate(Player attacker, Vector2 position, float damage, float range)
         {
-            bool ownOne = CardTools.IsMine(attacker);
+            bool isOwner = CardTools.IsMine(attacker);
 
             GameObject source = Prefab;
             if (source == null)
             {
                 // Without an explosion prefab there is nothing to spawn, so the owning client
                 // applies the damage directly.
-                if (ownOne)
+                if (isOwner)
                     AreaDamage(attacker, position, damage, range);
                 return;
             }
@@ -114,7 +114,7 @@ namespace VeryBalancedRoundsMod
             explosion.range = range;
 
             // Only the owning client deals damage from the explosion.
-            explosion.damage = ownOne ? damage : 0f;
+            explosion.damage = isOwner ? damage : 0f;
 
             explosion.scaleDmg = false;
             explosion.scaleRadius = false;
@@ -142,17 +142,17 @@ namespace VeryBalancedRoundsMod
                 if (!CardTools.IsHostile(attacker, victim) || !CardTools.IsFighting(victim))
                     continue;
 
-                Vector2 toVictim = victim.transform.position;
-                if (Vector2.Distance(toVictim, position) > range)
+                Vector2 victimPosition = victim.transform.position;
+                if (Vector2.Distance(victimPosition, position) > range)
                     continue;
 
-                Vector2 direction = toVictim - position;
+                Vector2 direction = victimPosition - position;
                 // A player standing exactly at the centre would get a zero direction and so no
                 // push, so straight up is used instead.
                 if (direction == Vector2.zero)
                     direction = Vector2.up;
 
-                victim.data.healthHandler.CallTakeDamage(direction.normalized * damage, toVictim, null, attacker, true);
+                victim.data.healthHandler.CallTakeDamage(direction.normalized * damage, victimPosition, null, attacker, true);
             }
         }
 

@@ -11,9 +11,9 @@ namespace VeryBalancedRoundsMod
     {
         internal const float GrowthPerSecond = 0.05f;
         /// <summary>Largest factor the growth can reach.</summary>
-        private const float SizeCeiling = 1000f;
+        private const float MaxGrowth = 1000f;
         /// <summary>Smallest the shrink factor gets.</summary>
-        private const float MinScale = 0.001f;
+        private const float MinShrink = 0.001f;
 
         /// <summary>
         /// This is the factor currently included in maxHealth, so each change is applied as a ratio
@@ -30,7 +30,7 @@ namespace VeryBalancedRoundsMod
                 if (!Fighting || !CardTools.HasCard(Owner, "Icon of Sin")) { return 1f; }
                 // For example, 1.05^10 ≈ 1.63 after ten seconds; the thousandfold cap is reached
                 // after about 141.6 seconds.
-                return Mathf.Min(SizeCeiling, Mathf.Pow(1f + GrowthPerSecond, Elapsed));
+                return Mathf.Min(MaxGrowth, Mathf.Pow(1f + GrowthPerSecond, Elapsed));
             }
         }
 
@@ -42,7 +42,7 @@ namespace VeryBalancedRoundsMod
             {
                 if (!Fighting || !CardTools.HasCard(Owner, "Icon of Sin")) { return 1f; }
                 // 0.95^10 ≈ 0.60; the 0.001 floor is reached after about 134.7 seconds.
-                return Mathf.Max(MinScale, Mathf.Pow(1f - GrowthPerSecond, Elapsed));
+                return Mathf.Max(MinShrink, Mathf.Pow(1f - GrowthPerSecond, Elapsed));
             }
         }
 

@@ -65,7 +65,7 @@ namespace VeryBalancedRoundsMod
             Vector3 velocity = move.velocity;
             float speed = velocity.magnitude;
             // This is the travel direction; a bullet that isn't moving gets no added point.
-            Vector3 backward = speed > 0.001f ? velocity / speed : Vector3.zero;
+            Vector3 travel = speed > 0.001f ? velocity / speed : Vector3.zero;
             for (int i = 0; i < trails.Length; i++)
             {
                 TrailRenderer trail = trails[i];
@@ -73,9 +73,9 @@ namespace VeryBalancedRoundsMod
                 trailTimes[i] = trail.time;
                 // For example, speed 10 with a 0.05 s trail draws 0.5 units, which is under 0.6,
                 // so a point 0.6 behind the bullet is added.
-                if (backward != Vector3.zero && speed * trail.time < MinStreak)
+                if (travel != Vector3.zero && speed * trail.time < MinStreak)
                 {
-                    trail.AddPosition(trail.transform.position - backward * MinStreak);
+                    trail.AddPosition(trail.transform.position - travel * MinStreak);
                 }
                 // The hour-long trail time keeps the points from fading while the bullet is
                 // frozen.

@@ -248,14 +248,14 @@ namespace VeryBalancedRoundsMod.Cards {
             Gravity gravity = attacker.GetComponent<Gravity>();
             // Gravity is measured against StartGravity, so a force of 2000 reads 2. The sign is
             // dropped through Abs.
-            float playerOne = gravity != null ? Mathf.Abs(gravity.gravityForce) / StartGravity : 1f;
+            float playerGravity = gravity != null ? Mathf.Abs(gravity.gravityForce) / StartGravity : 1f;
 
             Gun gun = attacker.data.weaponHandler != null ? attacker.data.weaponHandler.gun : null;
-            float playerTwo = gun != null ? Mathf.Abs(gun.gravity) : 1f;
+            float bulletGravity = gun != null ? Mathf.Abs(gun.gravity) : 1f;
 
             // A plain average of the two. A player gravity of 2000 (reads 2) with bullet gravity 1
             // gives (2 + 1) / 2 = 1.5, and zero for both gives 0.
-            float result = (playerOne + playerTwo) / 2f;
+            float result = (playerGravity + bulletGravity) / 2f;
             // A NaN or infinite result falls back to 1 instead of reaching the damage value.
             return float.IsNaN(result) || float.IsInfinity(result) ? 1f : result;
         }
@@ -466,15 +466,15 @@ namespace VeryBalancedRoundsMod.Cards {
                 return;
             }
 
-            KeyValuePair<PlayerStat, PlayerStat> bests;
+            KeyValuePair<PlayerStat, PlayerStat> bestAndWorst;
             // keep your rolls across reassignment, otherwise swapping a gun rolls them again
-            if (!IsBeingReassigned(player) || !chosen.TryGetValue(player.playerID, out bests)) {
+            if (!IsBeingReassigned(player) || !chosen.TryGetValue(player.playerID, out bestAndWorst)) {
                 // A normal pick always rolls again and replaces any stored pair. A reassignment
                 // only rolls when nothing is stored for this player.
-                bests = Choose(gun, gunAmmo, data, block, characterStats);
-                chosen[player.playerID] = bests;
+                bestAndWorst = Choose(gun, gunAmmo, data, block, characterStats);
+                chosen[player.playerID] = bestAndWorst;
                 Debug.Log("[VeryBalancedRoundsMod] Imbalance for player " + player.playerID
-                    + ": doubling " + bests.Key + ", halving " + bests.Value);
+                    + ": doubling " + bestAndWorst.Key + ", halving " + bestAndWorst.Value);
             }
 
             // everything back to plain first, otherwise other cards would decide the ratio
@@ -495,8 +495,8 @@ namespace VeryBalancedRoundsMod.Cards {
 
             // Both calls come after the reset. Their order does not matter because best and worst
             // are different stats, and each stat writes its own field.
-            Apply(bests.Key, Factor, gunAmmo);
-            Apply(bests.Value, 1f / Factor, gunAmmo);
+            Apply(bestAndWorst.Key, Factor, gunAmmo);
+            Apply(bestAndWorst.Value, 1f / Factor, gunAmmo);
         }
 
         // best and worst compared against where they started, not as raw numbers

@@ -44,10 +44,10 @@ namespace VeryBalancedRoundsMod.Patches
                 return;
 
             MoveTransform bullet = projectile.GetComponent<MoveTransform>();
-            // Bullet speed is passed as the damage scalar. Without a MoveTransform it is 0.
-            float scalar = bullet != null ? bullet.velocity.magnitude : 0f;
+            // Bullet speed is passed as the impact speed. Without a MoveTransform it is 0.
+            float impactSpeed = bullet != null ? bullet.velocity.magnitude : 0f;
             // Example: 40 base damage, 2 stacks, multiplier 1 gives 40 * 0.25 * 2 = 20 leaked.
-            float leakDamage = DamageMath.BulletDamage(attacker, defender, hit.damage, scalar) * LeakFraction * stacks * MahoragaAdaptation.MultiplierFor(defender);
+            float leakDamage = DamageMath.BulletDamage(attacker, defender, hit.damage, impactSpeed) * LeakFraction * stacks * MahoragaAdaptation.MultiplierFor(defender);
             // Zero, negative, NaN or infinite damage is never sent.
             if (leakDamage <= 0f || float.IsNaN(leakDamage) || float.IsInfinity(leakDamage))
                 return;

@@ -22,7 +22,7 @@ namespace VeryBalancedRoundsMod.Patches {
             __result = facing;
             PendingPosition = position;
             // The frame stamp limits the point to spawns in this same frame.
-            _pendingFrame = Time.frameCount;
+            pendingFrame = Time.frameCount;
             Pending = true;
         }
 
@@ -30,12 +30,12 @@ namespace VeryBalancedRoundsMod.Patches {
             position = PendingPosition;
             // Consumed on the first check, so one spawn at most moves per rotation; a point from
             // an earlier frame is dropped.
-            bool ours = Pending && _pendingFrame == Time.frameCount;
+            bool ours = Pending && pendingFrame == Time.frameCount;
             Pending = false;
             return ours;
         }
 
-        static int _pendingFrame;
+        static int pendingFrame;
     }
 
     // Moves the first network spawn in the frame of a pending Daedalus rotation to its sky point.

@@ -21,42 +21,42 @@ namespace VeryBalancedRoundsMod.Patches {
             }
 
             // Border Hop: out-of-bounds damage is cut to a fifth per card.
-            float fallMagnitude = damage.magnitude;
+            float magnitude = damage.magnitude;
             // Unit direction; the magnitude is rewritten below and recombined with it at the end.
-            Vector2 direction = damage / fallMagnitude;
+            Vector2 direction = damage / magnitude;
             // No attacker while the out-of-bounds LateUpdate runs marks border damage. Two Border
             // Hop cards leave about 0.04 of it (0.2 × 0.2).
             if (damagingPlayer == null && OutOfBoundsHandler_LateUpdate_Patch.Running) {
-                int crowns = CardTools.CountCards(player, "Border Hop");
-                if (crowns > 0) fallMagnitude *= Mathf.Pow(1f - 0.8f, crowns);
+                int borderHops = CardTools.CountCards(player, "Border Hop");
+                if (borderHops > 0) magnitude *= Mathf.Pow(1f - 0.8f, borderHops);
             }
 
             // A claimed bullet hit uses the bullet damage rules; any other hostile damage gets the attacker's multiplier.
             bool reachedByBullet = false;
             if (CardTools.IsHostile(damagingPlayer, player)) {
                 // A forced crit replaces the damage with the 1000000 sentinel.
-                if (BulletHit.TryClaim(damagingPlayer, player, out float gunDamage, out bool forcedCrit)) {
+                if (BulletHit.TryClaim(damagingPlayer, player, out float impactSpeed, out bool forcedCrit)) {
                     reachedByBullet = true;
-                    fallMagnitude = forcedCrit ? CardTools.LethalDamage : DamageMath.BulletDamage(damagingPlayer, player, fallMagnitude, gunDamage);
+                    magnitude = forcedCrit ? CardTools.LethalDamage : DamageMath.BulletDamage(damagingPlayer, player, magnitude, impactSpeed);
                 } else {
-                    fallMagnitude *= DamageMath.AttackerMultiplier(damagingPlayer, player);
+                    magnitude *= DamageMath.AttackerMultiplier(damagingPlayer, player);
                 }
             }
 
             // Mahoraga's adaptation. Never rewrites a sentinel.
-            if (fallMagnitude < 500000f) {
-                fallMagnitude *= MahoragaAdaptation.MultiplierFor(player);
+            if (magnitude < 500000f) {
+                magnitude *= MahoragaAdaptation.MultiplierFor(player);
             }
 
             // NaN leaves the damage as it came in; infinity becomes the sentinel.
-            if (float.IsNaN(fallMagnitude)) return;
-            if (float.IsInfinity(fallMagnitude)) fallMagnitude = CardTools.LethalDamage;
+            if (float.IsNaN(magnitude)) return;
+            if (float.IsInfinity(magnitude)) magnitude = CardTools.LethalDamage;
 
             // 500 Cigarettes: inside a toxic cloud, an unblocked hit heals instead.
             if (Explosion_DoExplosionEffects_Patch.ToxicCloud && CardTools.HasCard(player, "500 Cigarettes")
                     && (damaged.block == null || !damaged.block.IsBlocking())) {
                 // The heal uses the fully scaled magnitude.
-                CigaretteBurn.SendSmokeHeal(player, fallMagnitude);
+                CigaretteBurn.SendSmokeHeal(player, magnitude);
                 damage = Vector2.zero;
                 return;
             }
@@ -66,12 +66,12 @@ namespace VeryBalancedRoundsMod.Patches {
                     && damaged.view != null && CardTools.HasCard(damagingPlayer, "True John Pork")) {
                 // Sent already scaled. The TakeDamage patch sees the RPC flag and does not apply
                 // Mahoraga's multiplier a second time.
-                damaged.view.RPC("RPCA_SendTakeDamage", RpcTarget.All, new object[] { direction * fallMagnitude, position, lethal, damagingPlayer.playerID });
+                damaged.view.RPC("RPCA_SendTakeDamage", RpcTarget.All, new object[] { direction * magnitude, position, lethal, damagingPlayer.playerID });
                 damage = Vector2.zero;
                 return;
             }
             // Only the magnitude has changed; the original direction is kept.
-            damage = direction * fallMagnitude;
+            damage = direction * magnitude;
         }
     }
 }

@@ -34,8 +34,8 @@ namespace VeryBalancedRoundsMod.Patches {
 
             // Particle Accelerator: the attacker's stack grows with every hostile hit.
             if (CardTools.IsHostile(damagingPlayer, player) && CardTools.HasCard(damagingPlayer, "Particle Accelerator")) {
-                ParticleAccelerator stack = damagingPlayer.GetComponent<ParticleAccelerator>();
-                if (stack != null) stack.RegisterHit();
+                ParticleAccelerator accelerator = damagingPlayer.GetComponent<ParticleAccelerator>();
+                if (accelerator != null) accelerator.RegisterHit();
             }
         }
 

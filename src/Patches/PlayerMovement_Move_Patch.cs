@@ -38,8 +38,8 @@ namespace VeryBalancedRoundsMod.Patches {
                 IconOfSinRamp ramp = IconOfSinRamp.On(player);
                 if (ramp != null) multiplier *= ramp.Growth;
             }
-            ParticleAccelerator pa = player.GetComponent<ParticleAccelerator>();
-            if (pa != null) multiplier *= pa.SpeedMultiplier;
+            ParticleAccelerator accelerator = player.GetComponent<ParticleAccelerator>();
+            if (accelerator != null) multiplier *= accelerator.SpeedMultiplier;
             // Tree: a rooted player barely moves.
             if (TreeCard.IsRooted(player)) multiplier *= 0.001f;
             // Capped at 1000. A rooted holder with Growth 2 moves at 2 × 0.001 = 0.002 of normal
