@@ -3,7 +3,7 @@ using UnityEngine;
 namespace VeryBalancedRoundsMod
 {
     /// <summary>
-    /// Acid Trip: everything physical about the bullet stays, but nothing
+    /// Invisible Bullets: everything physical about the bullet stays, but nothing
     /// under it is drawn and no light shines. The sweep runs in Awake and
     /// again for the first few LateUpdates, in case something re-enables a
     /// renderer after spawn.

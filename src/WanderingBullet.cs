@@ -3,7 +3,7 @@ using UnityEngine;
 namespace VeryBalancedRoundsMod
 {
     /// <summary>
-    /// Biophysical Kinematics: a wobbling bullet whose turning is coherent
+    /// Projectile Dysfunction: a wobbling bullet whose turning is coherent
     /// through time — smooth noise instead of independent per-frame jolts,
     /// seeded per bullet.
     /// </summary>
