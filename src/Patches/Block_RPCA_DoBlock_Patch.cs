@@ -24,8 +24,7 @@ namespace VeryBalancedRoundsMod.Patches
             if (!CardTools.HasCard(data.player, "Portal Gun") || !CardTools.IsMine(data.player))
                 return;
 
-            Player player = data.player;
-            PlayerPhysics.Teleport(player, Cards.PortalGunCard.AimPoint(data));
+            PlayerPhysics.Teleport(data.player, Cards.PortalGunCard.AimPoint(data));
         }
 
         /// <summary>

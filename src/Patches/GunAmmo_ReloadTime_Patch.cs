@@ -16,12 +16,12 @@ namespace VeryBalancedRoundsMod.Patches {
                 if (ramp != null) {
                     // With a Shrink of 0.5, a 2 s reload takes 1 s, and 0.5 s with Last Breath
                     // too.
-                    __result = __result * ramp.Shrink;
+                    __result *= ramp.Shrink;
                 }
             }
 
             // Last Breath reloads twice as fast.
-            if (LastBreath.IsActiveOn(player)) __result = __result / LastBreath.BuffMultiplier;
+            if (LastBreath.IsActiveOn(player)) __result /= LastBreath.BuffMultiplier;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace VeryBalancedRoundsMod.Patches
                     // becomes about 0.31.
                     float shrink = Mathf.Pow(1.05f, timer.Elapsed * stacks);
                     if (shrink > 0f)
-                        __result = __result / shrink;
+                        __result /= shrink;
                 }
             }
 
@@ -35,12 +35,12 @@ namespace VeryBalancedRoundsMod.Patches
             {
                 IconOfSinRamp ramp = IconOfSinRamp.On(ownPlayer);
                 if (ramp != null)
-                    __result = __result * ramp.Shrink;
+                    __result *= ramp.Shrink;
             }
 
             // Last Breath doubles the firing rate.
             if (LastBreath.IsActiveOn(ownPlayer))
-                __result = __result / LastBreath.BuffMultiplier;
+                __result /= LastBreath.BuffMultiplier;
 
             // C-Ram squares the cooldown (over 0.3) once per stack, except while
             // projectile stats are being applied, and never goes below a floor.

@@ -23,9 +23,9 @@ namespace VeryBalancedRoundsMod.Patches {
             if (LastBreath.IsActiveOn(player)) return false;
 
             // Rare Artifact / Legendary Artifact: damage taken is reduced.
-            if (CardTools.HasCard(player, "Rare Artifact")) damage = damage * 0.8f;
+            if (CardTools.HasCard(player, "Rare Artifact")) damage *= 0.8f;
             // The two stack: holding both leaves 0.8 × 0.6 = 0.48 of the damage.
-            if (CardTools.HasCard(player, "Legendary Artifact")) damage = damage * 0.6f;
+            if (CardTools.HasCard(player, "Legendary Artifact")) damage *= 0.6f;
             // Quarovan's Wire Management: once per point, a killing hit leaves the holder at 1 health.
             XanesWireManagementCard.Guard(player, ref damage);
 

@@ -25,7 +25,7 @@ namespace VeryBalancedRoundsMod.Patches {
             // Hits that come through RPCA_SendTakeDamage were already scaled in CallTakeDamage.
             // Sentinel-sized damage at 500000 or more is never scaled.
             if (!HealthHandler_RPCA_SendTakeDamage_Patch.Running && damage.magnitude < 500000f) {
-                damage = damage * MahoragaAdaptation.MultiplierFor(player);
+                damage *= MahoragaAdaptation.MultiplierFor(player);
             }
 
             // Registered after the multiplier is applied, so a hit is scaled only by the
